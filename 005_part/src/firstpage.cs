@@ -94,6 +94,7 @@ newReplyCount=10;
  hotBlogCount = 10;
  BlogSubjectCount = 5;
  userByBlogCount =10 ;
+ goodBlogCount = 10;
 userByActiveCount = 10;
  newUserCount = 5;
 canreg=1;
