@@ -104,18 +104,21 @@ namespace SqlServerStandIn
             return true;
         }
 
+        // The reply as type 4 packets, written at once.
         static void Send(Stream stream, byte[] data)
         {
+            var packets = new MemoryStream();
             int offset = 0;
             byte packetId = 1;
             do
             {
                 int length = Math.Min(PacketSize - 8, data.Length - offset);
                 bool last = offset + length == data.Length;
-                stream.Write(new byte[] { 0x04, (byte)(last ? 1 : 0), (byte)((length + 8) >> 8), (byte)(length + 8), 0, 0, packetId++, 0 }, 0, 8);
-                stream.Write(data, offset, length);
+                packets.Write(new byte[] { 0x04, (byte)(last ? 1 : 0), (byte)((length + 8) >> 8), (byte)(length + 8), 0, 0, packetId++, 0 }, 0, 8);
+                packets.Write(data, offset, length);
                 offset += length;
             } while (offset < data.Length);
+            packets.WriteTo(stream);
         }
 
         static Tokens PreloginReply()
