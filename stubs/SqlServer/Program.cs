@@ -189,12 +189,8 @@ namespace SqlServerStandIn
                 sql = (string)values[0].Value;
                 values.RemoveRange(0, 2);
             }
-            else if (!procedures.TryGetValue(procedure, out sql))
-            {
-                tokens.Error("Could not find stored procedure '" + procedure + "'.");
-                tokens.Done(0xFE, 0x02, 0);
-                return;
-            }
+            else
+                sql = procedures[procedure];
             foreach (var value in values) parameters[value.Key] = value.Value;
             Run(sql, parameters, tokens, true);
         }
