@@ -46,7 +46,7 @@ namespace SqlServerStandIn
                 if (proc.Success)
                     procedures[proc.Groups[1].Value] = proc.Groups[2].Value;
                 else if (batch.Trim().Length > 0)
-                    Run(batch, new Dictionary<string, object>(), new Tokens(), false);
+                    Run(batch, new List<KeyValuePair<string, object>>(), new Tokens(), false);
             }
         }
 
@@ -164,7 +164,7 @@ namespace SqlServerStandIn
         void Batch(byte[] message, Tokens tokens)
         {
             int start = SkipAllHeaders(message);
-            Run(Encoding.Unicode.GetString(message, start, message.Length - start), new Dictionary<string, object>(), tokens, false);
+            Run(Encoding.Unicode.GetString(message, start, message.Length - start), new List<KeyValuePair<string, object>>(), tokens, false);
         }
 
         void Rpc(byte[] message, Tokens tokens)
@@ -181,7 +181,6 @@ namespace SqlServerStandIn
                 r.ReadByte();
                 values.Add(new KeyValuePair<string, object>(name, ReadValue(r)));
             }
-            var parameters = new Dictionary<string, object>();
             string sql;
             if (procedure == "#10")
             {
@@ -191,8 +190,7 @@ namespace SqlServerStandIn
             }
             else
                 sql = procedures[procedure];
-            foreach (var value in values) parameters[value.Key] = value.Value;
-            Run(sql, parameters, tokens, true);
+            Run(sql, values, tokens, true);
         }
 
         static object ReadValue(BinaryReader r)
@@ -245,7 +243,7 @@ namespace SqlServerStandIn
             return sql;
         }
 
-        void Run(string sql, Dictionary<string, object> parameters, Tokens tokens, bool rpc)
+        void Run(string sql, List<KeyValuePair<string, object>> parameters, Tokens tokens, bool rpc)
         {
             byte done = rpc ? (byte)0xFE : (byte)0xFD;
             lock (db)
