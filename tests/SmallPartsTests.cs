@@ -21,6 +21,11 @@ public class PageHtmlTests : DbTest
         for (int i = 0; i < 25; i++) Post(userid, "post " + i);
         Assert.Equal(3, new pageHtml("select count(*) from blog").pageNavigate(10));
         Assert.Equal(5, new pageHtml("select count(*) from blog").pageNavigate(5));
+        // Each call's connection goes back to the pool for the next, so no socket stays open.
+        int open = System.IO.Directory.GetFiles("/proc/self/fd").Length;
+        for (int i = 0; i < 20; i++)
+            new pageHtml("select count(*) from blog").pageNavigate(10);
+        Assert.True(System.IO.Directory.GetFiles("/proc/self/fd").Length < open + 10);
     }
 
     [Fact]

@@ -22,26 +22,33 @@ public class pageHtml
         SqlConnection cnn = new SqlConnection(strCnn);
         cnn.Open();
 
-        // 执行SQL语句并返回相应的数据流
-        SqlCommand cmd = new SqlCommand(sql, cnn);
-        SqlDataReader sdr = cmd.ExecuteReader();
-
-        if (sdr.Read())
+        try
         {
-            // Only the first column of the first row is used; 25 records at page size 10 give 3
-            // pages.
-            int recordCount = Convert.ToInt32(sdr[0].ToString());
-            // Zero records, like no row at all, still report one page.
-            if (recordCount == 0) return 1;
-            // 计算出有多少页
-            if (recordCount % pagesize == 0)
-                recordCount = recordCount / pagesize;
-            else
-                recordCount = recordCount / pagesize + 1;
-            return recordCount;
+            // 执行SQL语句并返回相应的数据流
+            SqlCommand cmd = new SqlCommand(sql, cnn);
+            SqlDataReader sdr = cmd.ExecuteReader();
 
+            if (sdr.Read())
+            {
+                // Only the first column of the first row is used; 25 records at page size 10 give 3
+                // pages.
+                int recordCount = Convert.ToInt32(sdr[0].ToString());
+                // Zero records, like no row at all, still report one page.
+                if (recordCount == 0) return 1;
+                // 计算出有多少页
+                if (recordCount % pagesize == 0)
+                    recordCount = recordCount / pagesize;
+                else
+                    recordCount = recordCount / pagesize + 1;
+                return recordCount;
+
+            }
+            else return 1;
         }
-        else return 1;
+        finally
+        {
+            cnn.Close();
+        }
 
     }
 }
