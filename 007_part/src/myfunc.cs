@@ -28,7 +28,7 @@ public class myfunc
     /// <returns>返回相应数组</returns>
     public string[] splitStr(string fileExt)
     {
-        string[] tmp = new string[10];
+        string[] tmp = new string[Math.Max(10, fileExt.Split('|').Length)];
         int i = fileExt.IndexOf("|");
         int j = fileExt.LastIndexOf("|");
         int count = 0;
