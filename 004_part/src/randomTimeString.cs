@@ -8,13 +8,14 @@ public class randomTimeString
 	{
 		System.String year,month,day,hour,minute,second;
 		System.Random rand = new System.Random();
-		year = System.DateTime.Now.Year.ToString();
-		month =  addZero(System.DateTime.Now.Month.ToString());
-		day = addZero(System.DateTime.Now.Day.ToString());
+		System.DateTime now = System.DateTime.Now;
+		year = now.Year.ToString();
+		month =  addZero(now.Month.ToString());
+		day = addZero(now.Day.ToString());
 		
-		hour = addZero(System.DateTime.Now.Hour.ToString());
-		minute =  addZero(System.DateTime.Now.Minute.ToString());
-		second = addZero(System.DateTime.Now.Second.ToString());
+		hour = addZero(now.Hour.ToString());
+		minute =  addZero(now.Minute.ToString());
+		second = addZero(now.Second.ToString());
 		// Next excludes its upper bound, so the suffix is 10 to 98; a four-digit year gives 16
 		// characters.
 		str = year + month + day + hour + minute + second + rand.Next(10,99).ToString();
