@@ -43,9 +43,9 @@ public class decode
 			}
 			return str;
 		}
-		catch (SqlException e)
+		catch (SqlException)
 		{
-			return e.Message;
+			throw;
 		}
 		finally
 		{
