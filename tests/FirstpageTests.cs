@@ -111,7 +111,7 @@ public class FirstpageTests : DbTest
     {
         int ann = User("ann", logintimes: 3), bob = User("bob", logintimes: 8);
         Assert.Equal("<li><a target=_blank  href=read.aspx?userid=" + bob + ">nick-bob</a><a class=aname>8</a></li>"
-            + "<li><a target=_blank  href=read.aspx?userid=" + ann + ">nick-ann</a><a class=aname>3</a></li></table>", new firstpage().getBlogUser());
+            + "<li><a target=_blank  href=read.aspx?userid=" + ann + ">nick-ann</a><a class=aname>3</a></li>", new firstpage().getBlogUser());
     }
 
     [Fact]

@@ -444,7 +444,6 @@ blogTitle="我们的好生活";
                a = a + ">" + htmlEncode(dr["nickname"].ToString())+ "</a>";
                a = a + "<a class=aname>" + x + "</a></li>";
            }
-       a += "</table>";
        return a;
         }
         catch (SqlException ex)
