@@ -43,10 +43,6 @@ public class decode
 			}
 			return str;
 		}
-		catch (SqlException)
-		{
-			throw;
-		}
 		finally
 		{
 			conn.Close();
