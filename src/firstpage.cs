@@ -178,7 +178,6 @@ blogTitle="我们的好生活";
                 a = a + "classid=" + dr["id"].ToString() + "'>";
                 a = a + dr["name"].ToString() + "</a><a class=aname>" + dr["count"].ToString() + "</a></li></div>";
             }
-            a += "";
             return a;
         }
         catch (SqlException ex)
@@ -216,7 +215,6 @@ blogTitle="我们的好生活";
                 a = a + "subjectid=" + dr["id"].ToString() +"&userid="+dr["userid"].ToString()+ "'>";
                 a = a + htmlEncode(dr["name"].ToString()) + "</a><a class=aname>" + dr["count"].ToString() + "</a></li>";
             }
-            a += "";
             return a;
         }
         catch (SqlException ex)
