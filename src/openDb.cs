@@ -16,9 +16,9 @@ public class openDb{
 
     public string updatesuccess(){
         string  connStr=ConfigurationManager.ConnectionStrings["dsn"].ToString();
-        SqlConnection mycof=new SqlConnection(connStr);
-        mycof.Open();
-        SqlCommand mycmd= new SqlCommand(sql,mycof);
+        SqlConnection myconn=new SqlConnection(connStr);
+        myconn.Open();
+        SqlCommand mycmd= new SqlCommand(sql,myconn);
         try{                
             mycmd.ExecuteNonQuery();
             return "success";
@@ -27,16 +27,16 @@ public class openDb{
             return ex.Message;
         }
         finally{
-            mycof.Close();
+            myconn.Close();
         }
     }
 
     public string update()
     {
         string  connStr=ConfigurationManager.ConnectionStrings["dsn"].ToString();
-        SqlConnection mycof=new SqlConnection(connStr);
-        mycof.Open();
-        SqlCommand mycmd= new SqlCommand(sql,mycof);
+        SqlConnection myconn=new SqlConnection(connStr);
+        myconn.Open();
+        SqlCommand mycmd= new SqlCommand(sql,myconn);
         try{                
             mycmd.ExecuteNonQuery();
             return "更新成功!";
@@ -45,18 +45,18 @@ public class openDb{
             return ex.Message;
         }
         finally{
-            mycof.Close();
+            myconn.Close();
         }
     }
 
     public string getValue()
     {
         string  connStr=ConfigurationManager.ConnectionStrings["dsn"].ToString();
-        SqlConnection mycof=new SqlConnection(connStr);
-        mycof.Open();
+        SqlConnection myconn=new SqlConnection(connStr);
+        myconn.Open();
         
 
-        SqlCommand mycmd= new SqlCommand(sql,mycof);
+        SqlCommand mycmd= new SqlCommand(sql,myconn);
         
         try{
             
@@ -71,7 +71,7 @@ public class openDb{
             return "-1";
         }
         finally{
-            mycof.Close();
+            myconn.Close();
         }
     }
 
@@ -79,15 +79,15 @@ public class openDb{
     public bool haveRows()
     {
         string  connStr=ConfigurationManager.ConnectionStrings["dsn"].ToString();
-        SqlConnection mycof=new SqlConnection(connStr);
-        mycof.Open();
+        SqlConnection myconn=new SqlConnection(connStr);
+        myconn.Open();
         try{
-            SqlCommand mycmd=new SqlCommand(sql,mycof);
+            SqlCommand mycmd=new SqlCommand(sql,myconn);
             SqlDataReader myReader=mycmd.ExecuteReader();
             if(myReader.Read()) return true; else return false; 
         }
         finally{
-            mycof.Close();
+            myconn.Close();
         }
 
     }
